@@ -17,6 +17,11 @@ public class GameController : MonoBehaviour
     /// </summary>
     public static GameController instance;
 
+    /// <summary>
+    /// Classic is the levels mode, which BlackDuck names NORMAL.
+    /// </summary>
+    public enum GameMode { Classic, Survival, NORMAL = Classic }
+
     [Header("Game Mode")]
     public GameMode gameMode;
 
@@ -504,7 +509,8 @@ public class GameController : MonoBehaviour
 
             // Checked before the decrement below: a livesLeft of 2 or more means at least one life
             // will remain.
-            if (livesLeft >= 2)
+            // The tenth duck's next one comes from NextLevel.
+            if (livesLeft >= 2 && duckCounter < 9)
             {
                 StartCoroutine(SpawnDuck());
             }
@@ -537,6 +543,11 @@ public class GameController : MonoBehaviour
             else
             {
                 duckCounter++;
+                if (duckCounter == 10)
+                {
+                    level++;
+                    StartCoroutine(NextLevel());
+                }
                 shotsLeft = 3;
                 for (int i = 0; i < shotsLeft; i++)
                 {
@@ -607,7 +618,8 @@ public class GameController : MonoBehaviour
                 UIManager.instance.GetComponents<AudioSource>()[3].Play();
             }
 
-            if (livesLeft >= 2)
+            // The tenth duck's next one comes from NextLevel.
+            if (livesLeft >= 2 && duckCounter < 9)
             {
                 StartCoroutine(SpawnDuck());
             }
@@ -640,6 +652,11 @@ public class GameController : MonoBehaviour
             else
             {
                 duckCounter++;
+                if (duckCounter == 10)
+                {
+                    level++;
+                    StartCoroutine(NextLevel());
+                }
                 shotsLeft = 3;
                 for (int i = 0; i < shotsLeft; i++)
                 {

@@ -57,9 +57,14 @@ public class UIManager : MonoBehaviour
 	void Start ()
 	{
 		bgMusic = GetComponents<AudioSource> () [9];
+		currentLevel = FindObjectOfType<LevelController> ();
 
 		
 		PlayerPrefs.SetInt ("score", 0);
+		PlayerPrefs.SetInt ("life", 0);
+		PlayerPrefs.SetInt ("levelFailed", 0);
+		PlayerPrefs.SetInt ("levelCleared", 0);
+		PlayerPrefs.SetInt ("gameOver", 0);
 	}
     public void GameOver()
     {
@@ -168,7 +173,21 @@ public class UIManager : MonoBehaviour
 
     void Update()
     {
-         
+        // The level game's running score and its end keys; the duck game has no LevelController.
+        if (!currentLevel)
+            return;
+        scoreText.text = PlayerPrefs.GetInt("score").ToString();
+        if (gameOverFlag)
+            return;
+        if (PlayerPrefs.GetInt("levelFailed") == 1)
+            StartCoroutine(LevelFailed());
+        else if (PlayerPrefs.GetInt("levelCleared") == 1)
+            StartCoroutine(LevelCleared());
+        else if (PlayerPrefs.GetInt("gameOver") == 1)
+            GameOver();
+        else
+            return;
+        gameOverFlag = true;
     }
 
     public void Retry()
