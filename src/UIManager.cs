@@ -374,7 +374,7 @@ public class UIManager : MonoBehaviour
     public void TurnSoundOn()
     {
         print("on");
-        if (PlayerPrefs.GetInt("sound") == 1)
+        if (PlayerPrefs.GetInt("sound", 1) == 1)
         {
             bgMusic.Play();
         }
@@ -383,7 +383,7 @@ public class UIManager : MonoBehaviour
     public void TurnSoundOff()
     {
         print("stop");
-        if (PlayerPrefs.GetInt("sound") == 1)
+        if (PlayerPrefs.GetInt("sound", 1) == 1)
         {
             bgMusic.Stop();
         }
