@@ -483,7 +483,7 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Classic: hides the missed duck, shows the empty-handed dog, starts the next duck only if a
-    /// life will remain, then takes a life. Survival: takes a life at once.
+    /// life will remain and the level goes on, then takes a life. Survival: takes a life at once.
     /// </summary>
     public IEnumerator ReduceLiveForTimeEnd()
     {
