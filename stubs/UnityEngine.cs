@@ -305,7 +305,7 @@ namespace UnityEngine
 
     public sealed class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         float HalfWidth => size.x * transform.localScale.x / 2;
         float HalfHeight => size.y * transform.localScale.y / 2;
