@@ -21,7 +21,6 @@ public static class Program
     {
         var first = args.Length > 0 ? args[0] : "menu";
         var prefs = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? Path.Combine(Directory.GetCurrentDirectory(), "playerprefs.txt");
-        Start(first, prefs);
         Engine.Output = line =>
         {
             if (repeats.TryGetValue(line, out var count))
@@ -32,6 +31,7 @@ public static class Program
                 Console.WriteLine(line);
             }
         };
+        Start(first, prefs);
         string command;
         while (!Engine.Quitting && (command = Console.ReadLine()) != null)
         {
@@ -42,12 +42,13 @@ public static class Program
         }
     }
 
-    /// <summary>Empties the world, registers the game that starts at that scene and loads it.</summary>
-    public static void Start(string scene, string prefsFile)
+    /// <summary>Empties the world, registers the game that starts at that scene, loads it and runs its first frame.</summary>
+    static void Start(string scene, string prefsFile)
     {
         Engine.Reset(prefsFile);
         Scenes.Register(scene == "levelSelection" || scene == "modeSelection");
         Engine.LoadScene(scene);
+        Engine.Frame(FrameLength);
     }
 
     public static void Run(string command)
