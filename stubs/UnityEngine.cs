@@ -70,7 +70,7 @@ namespace UnityEngine
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy && !g.destroyed).ToArray();
+            Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -246,7 +246,7 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public static Camera main => Engine.Objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy && !g.destroyed)
+        public static Camera main => Engine.Objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c);
 
         // Screen and world points are the same here.
