@@ -86,6 +86,8 @@ public class EnemyController : MonoBehaviour
 
             if(InstantiateTimer<0)
             {
+                // Held off while hidden, so one hide runs at a time; the hide sets the next countdown.
+                InstantiateTimer = float.MaxValue;
                 StartCoroutine(CommandoUnderground());
             }
         }

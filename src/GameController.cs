@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -176,13 +177,10 @@ public class GameController : MonoBehaviour
                         level++;
                         StartCoroutine(NextLevel());
                     }
-                    else
+                    shotsLeft = 3;
+                    for (int i = 0; i < shotsLeft; i++)
                     {
-                        shotsLeft = 3;
-                        for (int i = 0; i < shotsLeft; i++)
-                        {
-                            uiManager.shots[i].SetActive(true);
-                        }
+                        uiManager.shots[i].SetActive(true);
                     }
 
 
@@ -325,7 +323,7 @@ public class GameController : MonoBehaviour
 
                     if (duckSpawnInterval <= 0)
                     {
-                        StartCoroutine(SpawnDuck());
+                        StartCoroutine("SpawnDuck");
                         // The first spawn comes 3 seconds in. Each spawn coroutine adds its own
                         // 2.3 second wait (4 seconds for the first), so ducks appear later than
                         // the interval alone suggests.
@@ -567,7 +565,7 @@ public class GameController : MonoBehaviour
             {
                 if (!videoAvailed)
                 {
-                    StopCoroutine(SpawnDuck());
+                    StopCoroutine("SpawnDuck");
                     UIManager.instance.watchVideoPopup.SetActive(true);
                     UIManager.instance.watchFill.gameObject.SetActive(true);
                     spawnDucks = false;
@@ -576,6 +574,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
+                    StopCoroutine("SpawnDuck");
                     spawnDucks = false;
                     StartCoroutine(DestroyAllDucks());
                     uiManager.GameOver();
@@ -675,7 +674,7 @@ public class GameController : MonoBehaviour
             {
                 if (!videoAvailed)
                 {
-                    StopCoroutine(SpawnDuck());
+                    StopCoroutine("SpawnDuck");
                     UIManager.instance.watchVideoPopup.SetActive(true);
                     UIManager.instance.watchFill.gameObject.SetActive(true);
                     spawnDucks = false;
@@ -684,6 +683,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
+                    StopCoroutine("SpawnDuck");
                     spawnDucks = false;
                     StartCoroutine(DestroyAllDucks());
                     uiManager.GameOver();
@@ -760,7 +760,7 @@ public class GameController : MonoBehaviour
     IEnumerator DestroyAllDucks()
     {
         yield return new WaitForSeconds(0.8f);
-        GameObject[] ducks = GameObject.FindGameObjectsWithTag("duck");
+        GameObject[] ducks = GameObject.FindGameObjectsWithTag("duck").Concat(GameObject.FindGameObjectsWithTag("red duck")).ToArray();
         foreach (GameObject dick in ducks)
         {
             Destroy(dick);
@@ -774,7 +774,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     IEnumerator DestroyAllDucksVideo()
     {
-        GameObject[] ducks = GameObject.FindGameObjectsWithTag("duck");
+        GameObject[] ducks = GameObject.FindGameObjectsWithTag("duck").Concat(GameObject.FindGameObjectsWithTag("red duck")).ToArray();
         foreach (GameObject dick in ducks)
         {
             Destroy(dick);
@@ -782,7 +782,7 @@ public class GameController : MonoBehaviour
 
 
         yield return new WaitForSeconds(2.3f);
-        GameObject[] duckss = GameObject.FindGameObjectsWithTag("duck");
+        GameObject[] duckss = GameObject.FindGameObjectsWithTag("duck").Concat(GameObject.FindGameObjectsWithTag("red duck")).ToArray();
         foreach (GameObject dick in duckss)
         {
             Destroy(dick);
@@ -839,6 +839,8 @@ public class GameController : MonoBehaviour
         }
 
         // Survival needs no direct spawn, since the Update timer resumes once this flag is set.
+        // Every duck was cleared when the lives ran out, so the live count starts again from 0.
+        duckCount = 0;
         spawnDucks = true;
     }
 
@@ -894,11 +896,14 @@ public class GameController : MonoBehaviour
 
         yield return new WaitForSeconds(0.4f);
         
-        uiManager.GetComponents<AudioSource>()[11].Play();
+        if (PlayerPrefs.GetInt("sound", 1) == 1)
+        {
+            uiManager.GetComponents<AudioSource>()[11].Play();
+        }
 
         foreach (GameObject dick in duckInstances)
         {
-            if (dick)
+            if (dick && !dick.GetComponent<BlackDuck>().destroyed)
             {
                 print("blast");
                 dick.GetComponent<BlackDuck>().destroyed = true;
@@ -908,7 +913,7 @@ public class GameController : MonoBehaviour
             }
         }
 
-        // Tracked ducks that were already destroyed are skipped by the null test above but still
+        // Tracked ducks that were already destroyed or shot are skipped by the tests above but still
         // cleared here.
         duckInstances.Clear();
 

@@ -108,9 +108,13 @@ public class LevelController : MonoBehaviour
         //Main game code 
         if (Input.GetMouseButtonDown(0))
         {
-            // A zero direction makes this a point test at the tap position. With nothing under the
-            // tap, hit.collider is null and the tag checks below throw.
+            // A zero direction makes this a point test at the tap position. A tap on nothing hits no
+            // collider and is ignored.
             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero); //Raycast2D is for 2d games 
+            if (hit.collider == null)
+            {
+                return;
+            }
 
             if (hit.collider.tag == "simple")
             {
@@ -224,7 +228,8 @@ public class LevelController : MonoBehaviour
         #endregion
         #region EndLevel
         // End of a wave is reached by spawn count, not kills. The counter resets, so this fires
-        // once per wave. After the last wave, lastWaveFinished is set.
+        // once per wave. After the last wave, lastWaveFinished is set, and the level is cleared at
+        // once if its enemies are already gone.
         if(numOfEnemiesGenerated == numOfEnemiesOfLevel)
         {
             CancelInvoke();
@@ -237,6 +242,7 @@ public class LevelController : MonoBehaviour
             else
             {
                 lastWaveFinished = true;
+                uiManager.CheckIfLevelCleared();
             }
         }    
         #endregion

@@ -153,7 +153,7 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
-	void CheckIfLevelCleared ()
+	public void CheckIfLevelCleared ()
 	{
 
 		if (levelEnemies.Count == 0) {
@@ -359,7 +359,6 @@ public class UIManager : MonoBehaviour
         {
             if (_rewardType == RewardType.Lives && PlayerPrefs.GetInt("mode") == 1)
             {
-                once = false;
                 bombCount++;
                 PlayerPrefs.SetInt("bombCount", bombCount);
                 bombCountText.text = bombCount.ToString();
@@ -368,6 +367,7 @@ public class UIManager : MonoBehaviour
             }
             AdsManager.Instance.SetEvent("Watched Video");
         }
+        once = false;
         AdsManager.Instance.OnRewardedVideoCallBack -= OnRewardedVideoCallBackBomb;
     }
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -127,6 +128,10 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.Coroutines.RemoveAll(c => c.routine == routine);
+        // By name: the method's coroutine, private ones too; StopCoroutine(name) stops those started so.
+        public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this,
+            (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null), methodName);
+        public void StopCoroutine(string methodName) => Engine.Coroutines.RemoveAll(c => c.owner == this && c.name == methodName);
         public void StopAllCoroutines() => Engine.Coroutines.RemoveAll(c => c.owner == this);
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>

@@ -77,14 +77,19 @@ public class ClassicTests : Play
     public void TenDucksRaiseTheLevel()
     {
         BeginClassic();
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 9; i++)
             HitDuck();
+        // The tenth duck is hit after two misses: the next level starts with three shots.
+        Assert.True(WaitFor(() => Duck() != null, 8));
+        Run("tap 0 4", "tap 0 4");
+        HitDuck();
         Assert.True(Shown("DuckIcon10"));
         Run("wait 5.8");
         Assert.Equal("1", TextOf("Level"));
         Run("wait 0.4");
         Assert.Equal("2", TextOf("Level"));
         Assert.False(Shown("DuckIcon1"));
+        Assert.True(Shown("Shot1") && Shown("Shot2") && Shown("Shot3"));
         Assert.True(WaitFor(() => Duck() != null, 2.5f));
     }
 

@@ -48,6 +48,8 @@ public class LevelTests : Play
         Begin("levelSelection");
         Run("call LevelSelection LevelSelection.SelectLevel 1", "wait 3");
         Assert.DoesNotContain(Engine.Objects, g => g.GetComponent<EnemyController>());
+        Run("tap 0 -3");
+        Assert.False(Logged("Exception"));
         Tap(Find("DialogBox"));
         Assert.Equal("dialogBox", TextOf("DialogText"));
         Run("wait 1.1");
@@ -101,6 +103,10 @@ public class LevelTests : Play
         Assert.True(hid);
         var commando = Tagged("commando").First(c => !c.GetComponent<BoxCollider2D>().enabled);
         Assert.Equal(0, commando.GetComponent<Rigidbody2D>().velocity.y);
+        // A hidden commando starts no further hide ("velocity= " is logged at each).
+        int hides = log.Count(l => l.StartsWith("velocity="));
+        Run("wait 0.2");
+        Assert.True(log.Count(l => l.StartsWith("velocity=")) - hides <= 1);
         Assert.True(Watch("commando", c => commando.GetComponent<BoxCollider2D>().enabled));
         Assert.True(commando.GetComponent<Rigidbody2D>().velocity.y < 0);
     }
@@ -153,9 +159,10 @@ public class LevelTests : Play
     {
         BeginLevel(1);
         var enemies = new[] { "simple", "ninja", "commando", "zombie" };
-        for (int step = 0; step < 900 && !Shown("LevelCleared"); step++)
+        // Each enemy is tapped as soon as it appears, the last one too.
+        for (int step = 0; step < 2000 && !Shown("LevelCleared"); step++)
             if (!enemies.Any(TapEnemy))
-                Run("wait 0.05");
+                Run("wait 0.02");
         Assert.True(Shown("LevelCleared"));
         Assert.True(Shown("Heart1"));
         Assert.Equal(Pref("score").ToString(), TextOf("LevelClearedScore"));

@@ -57,10 +57,15 @@ public class SurvivalTests : Play
     public void AWatchedVideoRevivesSurvivalAndNoVideoEndsIt()
     {
         BeginSurvival();
+        // Ducks are shot for 40 s, so that many are about when the lives run out.
+        while (Time.time < 40)
+            if (Tagged("duck").FirstOrDefault() is GameObject duck) Tap(duck); else Run("wait 0.1");
         Assert.True(WaitFor(() => Shown("WatchVideoPopup"), 60));
         Run("call UIManager UIManager.WatchVideo", "wait 1.1");
         Assert.True(Shown("Life1") && Shown("Life3"));
         Assert.True(WaitFor(() => Tagged("duck").Any(), 6));
+        // The ducks cleared when the lives ran out count no more against the cap of live ducks.
+        Assert.True(WaitFor(() => Tagged("duck").Concat(Tagged("red duck")).Count() >= 4, 12));
 
         BeginSurvival();
         AdsManager.Instance.rewardedVideoReady = false;
