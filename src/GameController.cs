@@ -761,9 +761,9 @@ public class GameController : MonoBehaviour
     {
         yield return new WaitForSeconds(0.8f);
         GameObject[] ducks = GameObject.FindGameObjectsWithTag("duck").Concat(GameObject.FindGameObjectsWithTag("red duck")).ToArray();
-        foreach (GameObject dick in ducks)
+        foreach (GameObject duck in ducks)
         {
-            Destroy(dick);
+            Destroy(duck);
         }
         duckInstances.Clear();
     }
@@ -775,17 +775,17 @@ public class GameController : MonoBehaviour
     IEnumerator DestroyAllDucksVideo()
     {
         GameObject[] ducks = GameObject.FindGameObjectsWithTag("duck").Concat(GameObject.FindGameObjectsWithTag("red duck")).ToArray();
-        foreach (GameObject dick in ducks)
+        foreach (GameObject duck in ducks)
         {
-            Destroy(dick);
+            Destroy(duck);
         }
 
 
         yield return new WaitForSeconds(2.3f);
-        GameObject[] duckss = GameObject.FindGameObjectsWithTag("duck").Concat(GameObject.FindGameObjectsWithTag("red duck")).ToArray();
-        foreach (GameObject dick in duckss)
+        ducks = GameObject.FindGameObjectsWithTag("duck").Concat(GameObject.FindGameObjectsWithTag("red duck")).ToArray();
+        foreach (GameObject duck in ducks)
         {
-            Destroy(dick);
+            Destroy(duck);
         }
 
         duckInstances.Clear();
@@ -901,14 +901,14 @@ public class GameController : MonoBehaviour
             uiManager.GetComponents<AudioSource>()[11].Play();
         }
 
-        foreach (GameObject dick in duckInstances)
+        foreach (GameObject duck in duckInstances)
         {
-            if (dick && !dick.GetComponent<BlackDuck>().destroyed)
+            if (duck && !duck.GetComponent<BlackDuck>().destroyed)
             {
                 print("blast");
-                dick.GetComponent<BlackDuck>().destroyed = true;
+                duck.GetComponent<BlackDuck>().destroyed = true;
                 // Unlike a shot, the bomb leaves the tag as "duck" and scores no points.
-                dick.GetComponent<BlackDuck>().MoveAndAnim(0, 0, 10);
+                duck.GetComponent<BlackDuck>().MoveAndAnim(0, 0, 10);
                 duckCount--;
             }
         }
