@@ -54,7 +54,7 @@ public class Boundary : MonoBehaviour
 
         if (collision.gameObject.tag == "destroy")
         {
-            level = GameController.instance.rendomEnv;
+            level = GameController.instance.randomEnv;
             if (destroy)
             {
                 // Destruction is deferred to the end of the frame, so the reference is still
@@ -91,7 +91,7 @@ public class Boundary : MonoBehaviour
         // The 0.5-second rise finishes about 0.1 seconds before the drop starts.
         yield return new WaitForSeconds(0.6f);
         // Environment 0 drops the scene to a different height than the other environments.
-        if (GameController.instance.rendomEnv==0)
+        if (GameController.instance.randomEnv==0)
         {
          LeanTween.move(dogAndDuck, new Vector3(dogAndDuck.transform.position.x, -2.95f, dogAndDuck.transform.position.z), 0.5f).setEase(LeanTweenType.linear);
         }

@@ -53,7 +53,7 @@ public class GameController : MonoBehaviour
 
     float duckSpawnInterval = 3;
     public int level = 1;
-    public int rendomEnv = 1;
+    public int randomEnv = 1;
     int total_score;
     float interval = 2.5f;
     int shotsLeft = 3;
@@ -111,10 +111,10 @@ public class GameController : MonoBehaviour
 
         // The upper bound is exclusive, so with the default envRange of 2 only Environments[0] and
         // [1] can be chosen; envRange must not exceed Environments.Length.
-        rendomEnv = UnityEngine.Random.Range(0, PlayerPrefs.GetInt("envRange", 2));
+        randomEnv = UnityEngine.Random.Range(0, PlayerPrefs.GetInt("envRange", 2));
 
-        Environments[rendomEnv].SetActive(true);
-        Environments[rendomEnv].GetComponent<EnvironmentCharacter>().ActivePlayer();
+        Environments[randomEnv].SetActive(true);
+        Environments[randomEnv].GetComponent<EnvironmentCharacter>().ActivePlayer();
 
         level = 1;
 
@@ -491,9 +491,9 @@ public class GameController : MonoBehaviour
             duckInstance.GetComponent<SpriteRenderer>().enabled = false;
 
 
-            charNum = Environments[rendomEnv].GetComponent<EnvironmentCharacter>().charNum;
+            charNum = Environments[randomEnv].GetComponent<EnvironmentCharacter>().charNum;
             // Assumes the third child of the active character holds the empty-handed dog pose.
-            emptyHandDog = Environments[rendomEnv].transform.GetChild(charNum).GetChild(2).gameObject;
+            emptyHandDog = Environments[randomEnv].transform.GetChild(charNum).GetChild(2).gameObject;
             emptyHandDog.SetActive(true);
             print("dog");
 
@@ -605,9 +605,9 @@ public class GameController : MonoBehaviour
             duckSpawned = false;
             Destroy(duckInstance);
 
-            charNum = Environments[rendomEnv].GetComponent<EnvironmentCharacter>().charNum;
+            charNum = Environments[randomEnv].GetComponent<EnvironmentCharacter>().charNum;
             print(charNum);
-            emptyHandDog = Environments[rendomEnv].transform.GetChild(charNum).GetChild(2).gameObject;
+            emptyHandDog = Environments[randomEnv].transform.GetChild(charNum).GetChild(2).gameObject;
             emptyHandDog.SetActive(true);
 
             yield return new WaitForSeconds(0.6f);
@@ -717,16 +717,16 @@ public class GameController : MonoBehaviour
         }
 
         uiManager.levelText.text = level.ToString();
-        Environments[rendomEnv].SetActive(false);
+        Environments[randomEnv].SetActive(false);
         duckCounter = 0;
         // Assumes exactly 10 duck icons, matching the level length.
         for (int i = 0; i < 10; i++)
         {
             uiManager.ducks[i].SetActive(false);
         }
-        rendomEnv = UnityEngine.Random.Range(0, PlayerPrefs.GetInt("envRange", 2));
-        Environments[rendomEnv].SetActive(true);
-        Environments[rendomEnv].GetComponent<EnvironmentCharacter>().ActivePlayer();
+        randomEnv = UnityEngine.Random.Range(0, PlayerPrefs.GetInt("envRange", 2));
+        Environments[randomEnv].SetActive(true);
+        Environments[randomEnv].GetComponent<EnvironmentCharacter>().ActivePlayer();
         StartCoroutine(SpawnDuck());
 
         AdsManager.Instance.SetEvent("Next Level loaded");
