@@ -11,7 +11,7 @@ public class Boundary : MonoBehaviour
     public bool down;
     public bool destroy;
     int charNum;
-    int level;
+    int env;
     // Start is called before the first frame update
     void Start()
     {
@@ -54,7 +54,7 @@ public class Boundary : MonoBehaviour
 
         if (collision.gameObject.tag == "destroy")
         {
-            level = GameController.instance.randomEnv;
+            env = GameController.instance.randomEnv;
             if (destroy)
             {
                 // Destruction is deferred to the end of the frame, so the reference is still
@@ -65,12 +65,12 @@ public class Boundary : MonoBehaviour
                 // default.
                 if (PlayerPrefs.GetInt("mode", 0) == 0)
                 {
-                    charNum = GameController.instance.Environments[level].GetComponent<EnvironmentCharacter>().charNum;
+                    charNum = GameController.instance.Environments[env].GetComponent<EnvironmentCharacter>().charNum;
                     // The scene object is the second child of the environment's child at index
                     // charNum.
-                    dogAndDuck = GameController.instance.Environments[level].transform.GetChild(charNum).GetChild(1).gameObject;
+                    dogAndDuck = GameController.instance.Environments[env].transform.GetChild(charNum).GetChild(1).gameObject;
                     dogAndDuck.transform.position = new Vector3(GameController.instance.xPos, dogAndDuck.transform.position.y, dogAndDuck.transform.position.z);
-                    StartCoroutine(DogANdDuckAppear());
+                    StartCoroutine(DogAndDuckAppear());
                }
             }     
         }
@@ -84,7 +84,7 @@ public class Boundary : MonoBehaviour
     }
 
 
-    IEnumerator DogANdDuckAppear()
+    IEnumerator DogAndDuckAppear()
     {
         LeanTween.move(dogAndDuck, new Vector3(dogAndDuck.transform.position.x, -1.61f, dogAndDuck.transform.position.z), 0.5f).setEase(LeanTweenType.linear);
 
