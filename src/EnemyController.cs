@@ -13,13 +13,13 @@ public class EnemyController : MonoBehaviour
     public Sprite commandoUndergroundSprite;
     public GameObject[] hearts;
 
-    float InstantiateTimer;
+    float undergroundTimer;
     float commandoPrevVelocity;
  
     // Start is called before the first frame update
     void Start()
     {
-        InstantiateTimer = Random.Range(1.2f, 2.8f);
+        undergroundTimer = Random.Range(1.2f, 2.8f);
         // Enemies start moving straight down, and ninjas also move diagonally left.
         GetComponent<Rigidbody2D>().velocity = new Vector2(0, -runningSpeed);
         if (isNinja)
@@ -54,7 +54,7 @@ public class EnemyController : MonoBehaviour
         GetComponent<BoxCollider2D>().enabled = true;
         GetComponent<Animator>().enabled = true;
         GetComponent<Rigidbody2D>().velocity = new Vector2(0, commandoPrevVelocity);
-        InstantiateTimer = Random.Range(1.2f, 2.8f);
+        undergroundTimer = Random.Range(1.2f, 2.8f);
     }
 
 
@@ -82,12 +82,12 @@ public class EnemyController : MonoBehaviour
 
         if(isCommando)
         {
-            InstantiateTimer -= Time.deltaTime;
+            undergroundTimer -= Time.deltaTime;
 
-            if(InstantiateTimer<0)
+            if(undergroundTimer<0)
             {
                 // Held off while hidden, so one hide runs at a time; the hide sets the next countdown.
-                InstantiateTimer = float.MaxValue;
+                undergroundTimer = float.MaxValue;
                 StartCoroutine(CommandoUnderground());
             }
         }
